@@ -10,7 +10,7 @@ namespace MySimon
     {
         static void Main(string[] args)
         {
-            bool finished;
+            bool playing;
 
             string simonSaid;
             string playerSaid;
@@ -20,7 +20,7 @@ namespace MySimon
             do
             {
                 Console.Clear(); //Clear Console
-                finished = true; //Flag used to determine when the game is finished
+                playing = true; //Flag used to determine when the game is finished
                 simonSaid = ""; //Example: Simon says press Left, then Up, then Left again. This would be "121";
                 playerSaid = ""; //Same as above, only what the player pressed. Is it the same as Simon's?
                 // The first round shows four arrows.
@@ -29,7 +29,7 @@ namespace MySimon
                 //Write Title
                 Console.WriteLine("Simon!!".PadLeft(25) + "\n" + "\n" + "Press any key to play");
                 Console.ReadKey(true); //Wait for input
-                while (finished == true)
+                while (playing == true)
                 {
                     //If Simon Says hasn't been made, make it.
                     if (simonSaid == "")
@@ -71,13 +71,13 @@ namespace MySimon
                     else if (key.Key == ConsoleKey.Escape)
                     {
                         //Escape -> quit
-                        finished = false;
+                        playing = false;
                     }
 
                     //Now that player has entered value, check if any mistakes have been made
                     if (playerSaid != "" && playerSaid.Length <= simonSaid.Length && simonSaid.Substring(0, playerSaid.Length) != playerSaid) //If player is wrong, end game
                     {
-                        finished = false;
+                        playing = false;
                     }
                     else if (playerSaid.Length == simonSaid.Length && simonSaid == playerSaid)
                     {
