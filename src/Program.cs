@@ -14,7 +14,7 @@ namespace MySimon
 
             string simonSaid;
             string playerSaid;
-            int started;
+            int simonLength;
             ConsoleKeyInfo key;
 
             do
@@ -24,7 +24,7 @@ namespace MySimon
                 simonSaid = ""; //Example: Simon says press Left, then Up, then Left again. This would be "121";
                 playerSaid = ""; //Same as above, only what the player pressed. Is it the same as Simon's?
                 // The first round shows four arrows.
-                started = 4; //Length of Simon's string. It grows by one each time the player repeats it correctly.
+                simonLength = 4; //Length of Simon's string. It grows by one each time the player repeats it correctly.
 
                 //Write Title
                 Console.WriteLine("Simon!!".PadLeft(25) + "\n" + "\n" + "Press any key to play");
@@ -34,7 +34,7 @@ namespace MySimon
                     //If Simon Says hasn't been made, make it.
                     if (simonSaid == "")
                     {
-                        simonSaid = buildString(started); //Build string
+                        simonSaid = buildString(simonLength); //Build string
                         Console.Clear();//clear console
 
                         drawString("Repeat this:" + "\n\n" + simonSaid + "\n\n" + "Press Enter to repeat it."); //Draw Simon's string
@@ -81,7 +81,7 @@ namespace MySimon
                     }
                     else if (playerSaid.Length == simonSaid.Length && simonSaid == playerSaid)
                     {
-                        started = started + 1;
+                        simonLength = simonLength + 1;
                         simonSaid = playerSaid = "";
                     }
 
