@@ -125,11 +125,11 @@ namespace MySimon
         /// <summary>
         /// Replace the numbers with arrow keys
         /// </summary>
-        static void drawString(String blah)
+        static void drawString(String text)
         {
             // Runs on any digit string, so the same method draws both Simon's sequence and the
             // player's input.
-            Console.WriteLine(blah.Replace("1", "←").Replace("2", "↑").Replace("3", "→").Replace("4", "↓"));
+            Console.WriteLine(text.Replace("1", "←").Replace("2", "↑").Replace("3", "→").Replace("4", "↓"));
         }
     }
 }
